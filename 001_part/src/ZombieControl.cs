@@ -1344,8 +1344,8 @@ public class ZombieControl : MonoBehaviour {
 				btSpecialFood[i].SetActive(false);
 				btSpecialFoodDisable[i].SetActive(true);
 				
-				gBloodPackUsed.SetActive(false);
-				toxinUsed.SetActive(false);
+				if (i == 1) gBloodPackUsed.SetActive(false);
+				if (i == 2) toxinUsed.SetActive(false);
 			}
 		}
 	}
