@@ -15,7 +15,7 @@ public class Scene {
 	public readonly FPSWalkeriPhone walker;
 	readonly TextWriter output;
 	readonly List<GameObject> shown = new List<GameObject>();
-	readonly Dictionary<GameObject, Action> buttons = new Dictionary<GameObject, Action>();
+	readonly Dictionary<string, Action> buttons = new Dictionary<string, Action>();
 	bool walking;
 	Touch? finger;
 
@@ -195,9 +195,8 @@ public class Scene {
 	}
 
 	GameObject Button(string name, GameObject parent, Action press) {
-		GameObject button = Show(name, parent);
-		buttons[button] = press;
-		return button;
+		buttons[name] = press;
+		return Show(name, parent);
 	}
 
 	// One frame: the touch held now, if any, and the walker's update; then what happened in it.
@@ -316,14 +315,12 @@ public class Scene {
 	// A toggle button flips its state before its message; a button that is not shown refuses the press,
 	// as do the buttons on the food panel while it is closed (at rest, off screen).
 	void Press(string name) {
-		GameObject button = null;
-		foreach (GameObject candidate in buttons.Keys) {
-			if (candidate.name == name) button = candidate;
-		}
-		if (button == null) throw new ArgumentException("no button named " + name);
+		Action press;
+		if (!buttons.TryGetValue(name, out press)) throw new ArgumentException("no button named " + name);
+		GameObject button = Find(name);
 		Transform food = control.foodPanel.transform;
 		if (button.activeInHierarchy && (button.transform.parent != food || food.position.x < 0f)) {
-			buttons[button]();
+			press();
 		} else {
 			output.WriteLine(name + " is not shown: press refused");
 		}
