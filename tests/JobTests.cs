@@ -380,5 +380,6 @@ public class JobTests : IDisposable {
 		Assert.Equal(3f, scene.walker.transform.position.x, 3);
 		Run("walk 0 0 0.05 1");
 		Assert.Equal(3f, scene.walker.transform.position.x, 3);
+		Assert.Equal(1f - 50f * Scene.Step, scene.walker.transform.position.y, 3);
 	}
 }

@@ -873,7 +873,7 @@ public class ZombieControl : MonoBehaviour {
 						// gives power 1.
 						if (hammerGaugeTag.transform.position.x <= -0.8f || hammerGaugeTag.transform.position.x >= 0.8f) {
 							hammerPower = 0;
-						}else if (hammerGaugeTag.transform.position.x <= -0.5f || hammerGaugeTag.transform.position.x >= 0.4f) {
+						}else if (hammerGaugeTag.transform.position.x <= -0.5f || hammerGaugeTag.transform.position.x >= 0.5f) {
 							hammerPower = 1;
 						}else if (hammerGaugeTag.transform.position.x <= -0.1f || hammerGaugeTag.transform.position.x >= 0.1f) {
 							hammerPower = 2;

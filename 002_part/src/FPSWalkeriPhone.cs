@@ -33,10 +33,10 @@ public class FPSWalkeriPhone : MonoBehaviour
 		moveDirection = trans.TransformDirection(moveDirection);
 		moveDirection *= speed;
 		// Squared length under 0.1 means speed under about 0.32; at speed 6, input shorter than
-		// about 0.053 is ignored and gravity is skipped.
+		// about 0.053 is ignored, and gravity still applies.
 		if (moveDirection.sqrMagnitude < 0.1f)
 		{
-			return;
+			moveDirection = Vector3.zero;
 		}
 		moveDirection.y -= gravity * deltaTime;
 		controller.Move(moveDirection * deltaTime);
