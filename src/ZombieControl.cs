@@ -1448,8 +1448,8 @@ public class ZombieControl : MonoBehaviour {
 		
 		// The bar is tweened between fractions of zombieHPMax. Example: 150 to 120 with max 200
 		// goes from 0.75 to 0.6 over 0.1 s.
-		float fromValue = (float) curHP / zombieHPMax;
-		float toValue = (float) zombieHP / zombieHPMax;
+		float fromValue = curHP / zombieHPMax;
+		float toValue = zombieHP / zombieHPMax;
 		if (toValue <= 0) toValue = 0;
 		if (toValue >= 1) toValue = 1;
 		
